@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Forms;
+using AlvoNix.Forms;
+
+namespace AlvoNix
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            // This must run before any window is created, so it comes before MainForm is built.
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new MainForm());
+        }
+    }
+}

@@ -188,21 +188,52 @@ public class AlvoNixTests : IDisposable
     }
 
     [Fact]
-    public void ConnectionForm_EmptyPortListsLeaveOkDisabled()
+    public void ConnectionForm_EmptyOrUnparsablePortListsLeaveOkDisabled()
     {
-        bool comOk = true, usbOk = true;
+        bool comOk = true, badComOk = true, usbOk = true;
         using (ConnectionForm dlg = new ConnectionForm { CommMgr = new CommMgr() })
         {
             Answer(() => dlg.ShowDialog(), form =>
             {
+                if (form != dlg)
+                    return;
                 comOk = Find<Button>(dlg, "btnOK").Enabled;
+                Environment.SetEnvironmentVariable("STUB_COM_PORTS", "COMx");
+                Find<Button>(dlg, "btnRefreshComList").PerformClick();
+                badComOk = Find<Button>(dlg, "btnOK").Enabled;
                 Find<RadioButton>(dlg, "rbPortSelUSB").PerformClick();
                 usbOk = Find<Button>(dlg, "btnOK").Enabled;
             });
         }
 
         Assert.False(comOk);
+        Assert.False(badComOk);
         Assert.False(usbOk);
+    }
+
+    [Fact]
+    public void ConnectionForm_UsbPresetBeforeLoad_ScansAndReturnsTheUsbDevice()
+    {
+        Environment.SetEnvironmentVariable("STUB_COM_PORTS", "COM3");
+        Environment.SetEnvironmentVariable("STUB_USB_DEVICES", "SiUSB-A,SiUSB-B");
+
+        bool usbGroup = false, comGroup = true;
+        using (ConnectionForm dlg = new ConnectionForm { CommMgr = new CommMgr(), TransportProtocol = Protocol.USB_SILABS })
+        {
+            Answer(() => dlg.ShowDialog(), form =>
+            {
+                usbGroup = Find<GroupBox>(dlg, "grbSiUSBSelection").Enabled;
+                comGroup = Find<GroupBox>(dlg, "grbComSelection").Enabled;
+                Find<ComboBox>(dlg, "cmbSiUSBSelect").SelectedIndex = 1;
+                Find<Button>(dlg, "btnOK").PerformClick();
+            });
+
+            Assert.True(usbGroup);
+            Assert.False(comGroup);
+            Assert.Equal(DialogResult.OK, dlg.DialogResult);
+            Assert.Equal(CommPort.CommPort_USB, dlg.CommPort);
+            Assert.Equal(1, dlg.UsbIndexDevice);
+        }
     }
 
     [Fact]

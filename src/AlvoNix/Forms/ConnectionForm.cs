@@ -83,13 +83,16 @@ namespace AlvoNix.Forms
             cmbDeviceSelection.SelectedIndex = 0;
 
             // The caller may set TransportProtocol before Load. For serial, the refresh highlights
-            // the stored ComIndex.
+            // the stored ComIndex; for USB, the USB handler switches the groups and scans the list.
             if (_protocol == Protocol.Serial)
                 RefreshComPortList(true);
             else
+            {
                 rbPortSelUSB.Checked = true;
+                rbPortSelUSB_CheckedChanged(rbPortSelUSB, EventArgs.Empty);
+            }
 
-            grbSiUSBSelection.Enabled = false;
+            grbSiUSBSelection.Enabled = rbPortSelUSB.Checked;
             
         }
 
@@ -105,7 +108,7 @@ namespace AlvoNix.Forms
         {
             //Refresh the avaiable list
             string[] strListAvailCOM = _commMgr.AvailableCOMPorts;
-            // With no ports reported, OK is disabled.
+            // With no ports reported, or none whose name parses, OK is disabled.
             if (strListAvailCOM.Length > 0)
             {
                 System.Collections.ArrayList values = new System.Collections.ArrayList();
@@ -154,10 +157,10 @@ namespace AlvoNix.Forms
                 // If the stored port is not wanted or not found, the first port is selected.
                 if (ShowSelected && index_sel > 0)
                     cmbComSelect.SelectedIndex = index_sel;
-                else
+                else if (values.Count > 0)
                     cmbComSelect.SelectedIndex = 0;
 
-                btnOK.Enabled = true;
+                btnOK.Enabled = values.Count > 0;
             }
             else
             {

@@ -30,7 +30,7 @@ namespace AlvoNix.Classes
         Point ptMainFormLocation;
         int _splitterMain;
 
-        short _comIndex = (short)1;
+        short _comIndex = 1;
 
         bool _bXmlFileNotCreated = true;
 
@@ -152,7 +152,7 @@ namespace AlvoNix.Classes
                 // unchanged.
                 return Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                    SettingsFolderName).ToString();
+                    SettingsFolderName);
             }
         }
 

@@ -27,7 +27,7 @@ namespace AlvoNix.Forms
         private GroupBox grbSiUSBSelection;
         private Button btnRefreshSiUSBList;
         private ComboBox cmbSiUSBSelect;
-        private short _comIndex = (short)0;
+        private short _comIndex = 0;
         private GroupBox grbComSelection;
         private Button btnRefreshComList;
         private ComboBox cmbComSelect;

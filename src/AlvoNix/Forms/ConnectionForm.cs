@@ -89,7 +89,7 @@ namespace AlvoNix.Forms
             else
             {
                 rbPortSelUSB.Checked = true;
-                rbPortSelUSB_CheckedChanged(rbPortSelUSB, EventArgs.Empty);
+                rbPortSelUSB_Click(rbPortSelUSB, EventArgs.Empty);
             }
 
             grbSiUSBSelection.Enabled = rbPortSelUSB.Checked;
@@ -247,7 +247,7 @@ namespace AlvoNix.Forms
         /// <summary>
         /// Switching to serial disables the USB group and reselects the stored COM port.
         /// </summary>
-        private void rbPortSelSerial_CheckedChanged(object sender, EventArgs e)
+        private void rbPortSelSerial_Click(object sender, EventArgs e)
         {
             grbComSelection.Enabled = true;
             grbSiUSBSelection.Enabled = false;
@@ -259,7 +259,7 @@ namespace AlvoNix.Forms
         /// <summary>
         /// Switching to USB disables the COM group and scans for USB devices.
         /// </summary>
-        private void rbPortSelUSB_CheckedChanged(object sender, EventArgs e)
+        private void rbPortSelUSB_Click(object sender, EventArgs e)
         {
             grbComSelection.Enabled = false;
             grbSiUSBSelection.Enabled = true;
@@ -510,7 +510,7 @@ namespace AlvoNix.Forms
             rbPortSelSerial.TabStop = true;
             rbPortSelSerial.Text = "USB";
             rbPortSelSerial.UseVisualStyleBackColor = true;
-            rbPortSelSerial.Click += new System.EventHandler(rbPortSelSerial_CheckedChanged);
+            rbPortSelSerial.Click += new System.EventHandler(rbPortSelSerial_Click);
             // 
             // rbPortSelUSB
             // 
@@ -521,7 +521,7 @@ namespace AlvoNix.Forms
             rbPortSelUSB.TabIndex = 0;
             rbPortSelUSB.Text = "UPK";
             rbPortSelUSB.UseVisualStyleBackColor = true;
-            rbPortSelUSB.Click += new System.EventHandler(rbPortSelUSB_CheckedChanged);
+            rbPortSelUSB.Click += new System.EventHandler(rbPortSelUSB_Click);
             // 
             // btnOK
             // 
